@@ -1,0 +1,13 @@
+namespace Server {
+        using System;
+
+        public class MalformedMessageException : Exception {
+                public MalformedMessageException() : base()
+                {
+                }
+
+                public MalformedMessageException(String e) : base(e)
+                {
+                }
+        }
+}

@@ -1,0 +1,15 @@
+using System;
+namespace Server
+{
+    public class DisplayException : Exception
+    {
+        public DisplayException()
+        {
+        }
+
+        public DisplayException(string e)
+            : base(e)
+        {
+        }
+    }
+}

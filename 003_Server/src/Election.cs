@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using System.Runtime.CompilerServices;
+
+namespace Server
+{
+    public class Election
+    {
+        private const int CLOSED = 0;
+        private const int OPEN = 1;
+        public Election(String name)
+        {
+            this.name = name;
+            candidates = new ArrayList();
+            votes = new Hashtable();
+            status = 0;
+        }
+        public String name;
+        private ArrayList candidates;
+        private Hashtable votes;
+        private int status;
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public void addCandidate(String name)
+        {
+           candidates.Add(name);
+           votes.Add(name,0);
+        }
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public ArrayList getCandidates()
+        {
+            if (status == 1) return candidates; else throw new ElectionNotOpenException();
+        }
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public void open()
+        {
+            if (status == 1) throw new DisplayException("Error: election is already open.");
+            IEnumerator e = votes.Keys.GetEnumerator();
+            votes = new Hashtable();
+            while (e.MoveNext())
+                votes[(string)e.Current] = 0;
+            status=1;
+        }
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public void close(ServerDisplay display)
+        {
+            if (status == 0) throw new DisplayException("Error: election is alreay closed.");
+            display.putTitle("Results of " + this.name);
+            IEnumerator e = votes.Keys.GetEnumerator();
+            int max = -1;
+            String name, tie=null;
+            while(e.MoveNext())
+            {
+                name = (String)e.Current;
+                int v = (int)votes[name];
+                if (v!=0)
+                    if (v>max)
+                    {
+                        tie=name;
+                        max=v;
+                    }
+                    else if (v==max)
+                    {
+                        tie += " and "+name;
+                        max=v;
+                    }
+            }
+            display.putWinner(tie,max);
+            e = votes.Keys.GetEnumerator();
+            while(e.MoveNext())
+                display.putCandidate((String)e.Current, (int)votes[(String)e.Current]);
+            status=0;
+        }
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public void view(ServerDisplay display)
+        {
+            if (status == 1) throw new DisplayException("Error: can only view a closed election.");
+            display.putTitle("Votes in " + name);
+            IEnumerator e = votes.Keys.GetEnumerator();
+            while(e.MoveNext())
+                display.putCandidate((String)e.Current, (int)votes[(String)e.Current]);
+        }
+
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public void vote(String candidate)
+        {
+            if (status == 0) throw new ElectionNotOpenException();
+            if (votes[candidate]==null) throw new UndefinedCandidateException();
+            votes[candidate] = (int)votes[candidate]+1;
+        }
+
+
+
+        [MethodImplAttribute(MethodImplOptions.Synchronized)]
+        public bool isOpen()
+        {
+            return (status == OPEN);
+        }
+
+
+    }
+}

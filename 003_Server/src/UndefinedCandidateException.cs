@@ -1,0 +1,11 @@
+using System;
+
+namespace Server
+{
+    public class UndefinedCandidateException : Exception
+    {
+        public UndefinedCandidateException()
+        {
+		}
+    }
+}
