@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Collections;
-using System.Windows.Forms;
 using System.Threading;
 using Shared;
 using System.Runtime.Serialization;
