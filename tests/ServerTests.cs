@@ -103,6 +103,22 @@ public class ServerTests : IDisposable
         }
     }
 
+#if SERVER003
+    // A worker as Network starts it, on a connection where the client has already sent the requests.
+    void Run(params Message[] requests)
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        using (TcpClient client = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port))
+        {
+            foreach (Message request in requests) new BinaryFormatter().Serialize(client.GetStream(), request);
+            Worker worker = new Worker(server, listener.AcceptSocket());
+            listener.Stop();
+            worker.run();
+        }
+    }
+
+#endif
     static Message Query(string election)
     {
         return new Message(Message.QUERY_CANDIDATES, new ArrayList { election });
@@ -246,6 +262,13 @@ public class ServerTests : IDisposable
             Session(Query("Treasurer"), Vote("Treasurer", "Dave")).Select(m => m.type));
         Assert.Equal(new[] { Message.LIST_CANDIDATES, Message.BAD_CANDIDATE },
             Session(Query("President"), Vote("President", "Mallory")).Select(m => m.type));
+#if SERVER003
+        // A request without its items ends the worker as a malformed message (run here on the test's thread).
+        Assert.StartsWith("Invalid Message Format", Assert.Throws<VotingAppException>(() =>
+            Run(new Message(Message.QUERY_CANDIDATES))).Message);
+        Assert.StartsWith("Invalid Message Format", Assert.Throws<VotingAppException>(() =>
+            Run(Query("President"), new Message(Message.SEND_VOTE, new ArrayList { "President" }))).Message);
+#endif
     }
 
 #if SERVER003
@@ -256,11 +279,11 @@ public class ServerTests : IDisposable
         Assert.Equal(IPAddress.Loopback, server.LocalAddr);
 
         string file = Path.GetTempFileName();
-        File.WriteAllText(file, File.ReadAllText(Path.Combine(Dir, DataFile)).Replace("6789", "7001"));
+        File.WriteAllText(file, File.ReadAllText(Path.Combine(Dir, DataFile)).Replace("6789", "40000"));
         Server.Server other = new Server.Server();
         other.setup(file);
         File.Delete(file);
-        Assert.Equal(7001, other.Port);
+        Assert.Equal(40000, other.Port);
 
         Assert.ThrowsAny<IOException>(() => new Server.Server().setup(Path.Combine(Dir, "missing.xml")));
     }

@@ -26,9 +26,9 @@ namespace Server {
 
         public void setup (String file) {
                 String electionName;
+                XmlTextReader textReader = new XmlTextReader (file);
 
                 try {
-                        XmlTextReader textReader = new XmlTextReader (file);
                         textReader.XmlResolver = null;
                         while ( textReader.Read() ) {                                
                                 /* read an election */
@@ -37,13 +37,13 @@ namespace Server {
                                              electionName = textReader.GetAttribute ("name");
 
                                              Election e = new Election (electionName);
-                                                while (textReader.Name != "candidate") textReader.Read();
+                                                while (textReader.Name != "candidate" && textReader.NodeType != XmlNodeType.EndElement) textReader.Read();
                                                 while (textReader.NodeType != XmlNodeType.EndElement) {
                                                         while (textReader.NodeType != XmlNodeType.Text) textReader.Read();
                                                         e.addCandidate (textReader.Value);
                                                         while (textReader.NodeType != XmlNodeType.EndElement) textReader.Read();
                                                         textReader.Read();
-                                                        textReader.Read();
+                                                        textReader.MoveToContent();
                                                 }
                                                 elections.Add(e.name,e);
                                 }
@@ -51,6 +51,9 @@ namespace Server {
                 }
                 catch( XmlException) {
                         throw new Exception ("Invalid XML format");
+                }
+                finally {
+                        textReader.Close();
                 }
         }
 

@@ -178,6 +178,7 @@ namespace Server {
 		catch (UndefinedElectionException e) { 
 			error("An internal error has occured." + e.Message);
 			Application.Exit();
+			return;
 		}
 		resultsWindow();
 	    }
@@ -198,6 +199,7 @@ namespace Server {
 			catch (UndefinedElectionException e) { 
 				error(e.Message); 
 				Application.Exit();                    
+				return;
 			}
 			resultsWindow();
 		}

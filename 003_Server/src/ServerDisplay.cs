@@ -188,6 +188,7 @@ namespace Server
                 {
                     error("An internal error has occured." + e.Message);
                     Application.Exit();
+                    return;
                 }
 
                 resultsWindow();
@@ -214,6 +215,7 @@ namespace Server
                 catch(UndefinedElectionException e) {
                     error(e.Message);
                     Application.Exit();
+                    return;
                 }
                resultsWindow();
             }

@@ -10,7 +10,7 @@ namespace Server
     public class Server
    {
         private const int DEFAULT_PORT = 6789;
-        private short port;
+        private int port;
         IPAddress localAddr = IPAddress.Parse("127.0.0.1");
         private Hashtable elections;
 
@@ -19,7 +19,7 @@ namespace Server
             elections = new Hashtable();
         }
 
-        public short Port
+        public int Port
         {
             get { return port; }
             set { port = value; }
@@ -32,9 +32,9 @@ namespace Server
 
         public void setup(String file)
         {
+            System.Xml.XmlTextReader textReader = new System.Xml.XmlTextReader(file);
             try
             {
-                System.Xml.XmlTextReader textReader = new System.Xml.XmlTextReader(file);
                 textReader.XmlResolver = null;
                 // Read the file
                 while (textReader.Read())
@@ -48,7 +48,7 @@ namespace Server
                         if (textReader.Name == "port" && textReader.NodeType == System.Xml.XmlNodeType.Element)
                         {	// Port
                             textReader.Read();
-                            port = Convert.ToInt16(textReader.Value);
+                            port = Convert.ToInt32(textReader.Value);
                         }
                         textReader.Read();
                         textReader.Read();
@@ -59,7 +59,7 @@ namespace Server
                                 System.Xml.XmlNodeType.Element)
                             {   // Open election tag
                                 Election election = new Election(textReader.GetAttribute("name"));
-                                while (textReader.Name != "candidate")
+                                while (textReader.Name != "candidate" && textReader.NodeType != System.Xml.XmlNodeType.EndElement)
                                     textReader.Read();
                                 while (textReader.NodeType != System.Xml.XmlNodeType.EndElement)
                                 {   // candidate tag
@@ -69,7 +69,7 @@ namespace Server
                                     while (textReader.NodeType != System.Xml.XmlNodeType.EndElement)
                                         textReader.Read();
                                     textReader.Read();  // candidate close tag
-                                    textReader.Read();  // \n
+                                    textReader.MoveToContent();  // next candidate or the election close tag
                                 }   // While (candidate)
                                 elections.Add(election.name, election);
                             }   // Elections while
@@ -79,6 +79,10 @@ namespace Server
             catch (System.Xml.XmlException e)
             {
                 throw new VotingAppException("Invalid XML format. Stack trace: " + e.StackTrace);
+            }
+            finally
+            {
+                textReader.Close();
             }
         }
 

@@ -28,7 +28,6 @@ namespace Server
             try { 
                 processCandidatesRequest();
                 processVoteRequest();
-                socket.Close();
             }
             catch(MalformedMessageException e) {
                 throw new VotingAppException("Invalid Message Format. Stack trace: " + e.StackTrace);
@@ -38,6 +37,7 @@ namespace Server
                 throw new VotingAppException("IO Error. Stack trace: " + e.StackTrace);
             }
             catch (ThreadAbortException) { /* ignore it */ }
+            finally { socket.Close(); }
         }
 
         private void processCandidatesRequest()
@@ -53,6 +53,7 @@ namespace Server
 
             try {
                 if (message.type != 3) throw new MalformedMessageException("Error: not a candidates query.");
+                if (message.items == null || message.items.Count < 1) throw new MalformedMessageException("Error: malformed message.");
                 election = (String)message.items[0];
                 ArrayList candidates = server.getCandidates(election);
                 response = new Message(4, candidates);
@@ -78,7 +79,7 @@ namespace Server
 
             try {
                 if (message.type != 5) throw new MalformedMessageException("Error: not a vote.");
-                if (message.items==null) throw new MalformedMessageException("Error: malformed message.");
+                if (message.items==null || message.items.Count < 2) throw new MalformedMessageException("Error: malformed message.");
                 election = (String) message.items[0];
                 candidate = (String) message.items[1];
                 server.vote(election,candidate);
