@@ -13,7 +13,7 @@ namespace Server
             this.name = name;
             candidates = new ArrayList();
             votes = new Hashtable();
-            status = 0;
+            status = CLOSED;
         }
         public String name;
         private ArrayList candidates;
@@ -30,24 +30,24 @@ namespace Server
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public ArrayList getCandidates()
         {
-            if (status == 1) return candidates; else throw new ElectionNotOpenException();
+            if (status == OPEN) return candidates; else throw new ElectionNotOpenException();
         }
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public void open()
         {
-            if (status == 1) throw new DisplayException("Error: election is already open.");
+            if (status == OPEN) throw new DisplayException("Error: election is already open.");
             IEnumerator e = votes.Keys.GetEnumerator();
             votes = new Hashtable();
             while (e.MoveNext())
                 votes[(string)e.Current] = 0;
-            status=1;
+            status=OPEN;
         }
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public void close(ServerDisplay display)
         {
-            if (status == 0) throw new DisplayException("Error: election is alreay closed.");
+            if (status == CLOSED) throw new DisplayException("Error: election is alreay closed.");
             display.putTitle("Results of " + this.name);
             IEnumerator e = votes.Keys.GetEnumerator();
             int max = -1;
@@ -72,13 +72,13 @@ namespace Server
             e = votes.Keys.GetEnumerator();
             while(e.MoveNext())
                 display.putCandidate((String)e.Current, (int)votes[(String)e.Current]);
-            status=0;
+            status=CLOSED;
         }
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public void view(ServerDisplay display)
         {
-            if (status == 1) throw new DisplayException("Error: can only view a closed election.");
+            if (status == OPEN) throw new DisplayException("Error: can only view a closed election.");
             display.putTitle("Votes in " + name);
             IEnumerator e = votes.Keys.GetEnumerator();
             while(e.MoveNext())
@@ -89,7 +89,7 @@ namespace Server
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public void vote(String candidate)
         {
-            if (status == 0) throw new ElectionNotOpenException();
+            if (status == CLOSED) throw new ElectionNotOpenException();
             if (votes[candidate]==null) throw new UndefinedCandidateException();
             votes[candidate] = (int)votes[candidate]+1;
         }

@@ -52,13 +52,13 @@ namespace Server
             catch (Exception) { return; }
 
             try {
-                if (message.type != 3) throw new MalformedMessageException("Error: not a candidates query.");
+                if (message.type != Message.QUERY_CANDIDATES) throw new MalformedMessageException("Error: not a candidates query.");
                 if (message.items == null || message.items.Count < 1) throw new MalformedMessageException("Error: malformed message.");
                 election = (String)message.items[0];
                 ArrayList candidates = server.getCandidates(election);
-                response = new Message(4, candidates);
-            } catch (ElectionNotOpenException e) { response = new Message(1);
-            } catch (UndefinedElectionException e) { response = new Message(1); }
+                response = new Message(Message.LIST_CANDIDATES, candidates);
+            } catch (ElectionNotOpenException e) { response = new Message(Message.BAD_ELECTION);
+            } catch (UndefinedElectionException e) { response = new Message(Message.BAD_ELECTION); }
 
             try { bf.Serialize(stm,response); }
             catch (Exception e) { }
@@ -78,15 +78,15 @@ namespace Server
             catch (Exception e) { return; }
 
             try {
-                if (message.type != 5) throw new MalformedMessageException("Error: not a vote.");
+                if (message.type != Message.SEND_VOTE) throw new MalformedMessageException("Error: not a vote.");
                 if (message.items==null || message.items.Count < 2) throw new MalformedMessageException("Error: malformed message.");
                 election = (String) message.items[0];
                 candidate = (String) message.items[1];
                 server.vote(election,candidate);
-                response = new Message(6);
-            } catch (ElectionNotOpenException e) { response = new Message(1);
-            } catch (UndefinedElectionException e) { response = new Message(1); 
-            } catch (UndefinedCandidateException e) { response = new Message(2); }
+                response = new Message(Message.ACK_VOTE);
+            } catch (ElectionNotOpenException e) { response = new Message(Message.BAD_ELECTION);
+            } catch (UndefinedElectionException e) { response = new Message(Message.BAD_ELECTION); 
+            } catch (UndefinedCandidateException e) { response = new Message(Message.BAD_CANDIDATE); }
             try { bf.Serialize(stm,response); }
             catch (Exception e) { }
         }
