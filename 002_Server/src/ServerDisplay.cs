@@ -13,7 +13,7 @@ namespace Server {
 		private Button button_View;
 		private Button button_Exit;
 		private Server server;
-        private ArrayList vector;
+        private ArrayList elections;
 		private ArrayList votes;
 		private string title;
 		private string winner;
@@ -26,7 +26,7 @@ namespace Server {
 
 		public ServerDisplay (Server server) {
 			this.server = server;
-			vector = null;
+			elections = null;
 			votes = null;
 			title = null;
 			winner = null;
@@ -64,12 +64,12 @@ namespace Server {
 			// 
 			// listBox1
 			// 
-			vector = new ArrayList ();
+			elections = new ArrayList ();
 			server.displayElections(this);
-			string[] vectorString = new string [vector.Count];
-			for(int i = 0; i < vector.Count;i++)
-				vectorString[i] = vector[i] as string;
-			this.listBox1.Items.AddRange( vectorString );
+			string[] electionNames = new string [elections.Count];
+			for(int i = 0; i < elections.Count;i++)
+				electionNames[i] = elections[i] as string;
+			this.listBox1.Items.AddRange( electionNames );
 			this.listBox1.Location = new System.Drawing.Point(8, 24);
 			this.listBox1.Name = "listBox1";
 			this.listBox1.Size = new System.Drawing.Size(312, 56);
@@ -229,7 +229,7 @@ namespace Server {
 	}
 
 	public void putElection (string name) {
-                vector.Add(name);
+                elections.Add(name);
 	}
 	
 	public void error( string text ) {

@@ -51,7 +51,7 @@ namespace Server
             display.putTitle("Results of " + this.name);
             IEnumerator e = votes.Keys.GetEnumerator();
             int max = -1;
-            String name, tie=null;
+            String name, winner=null;
             while(e.MoveNext())
             {
                 name = (String)e.Current;
@@ -59,16 +59,16 @@ namespace Server
                 if (v!=0)
                     if (v>max)
                     {
-                        tie=name;
+                        winner=name;
                         max=v;
                     }
                     else if (v==max)
                     {
-                        tie += " and "+name;
+                        winner += " and "+name;
                         max=v;
                     }
             }
-            display.putWinner(tie,max);
+            display.putWinner(winner,max);
             e = votes.Keys.GetEnumerator();
             while(e.MoveNext())
                 display.putCandidate((String)e.Current, (int)votes[(String)e.Current]);

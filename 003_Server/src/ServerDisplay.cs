@@ -17,7 +17,7 @@ namespace Server
         private System.Windows.Forms.Button button_View;
         private System.Windows.Forms.Button button_Exit;
         private Server server;
-        private ArrayList vector;
+        private ArrayList elections;
         private ArrayList votes;
         private String title, winner;
         private int nVotes;
@@ -30,7 +30,7 @@ namespace Server
         public ServerDisplay(Server server)
         {
             this.server = server;
-            this.vector=null;
+            this.elections=null;
             this.votes=null;
             this.title=null;
             this.winner=null;
@@ -39,11 +39,11 @@ namespace Server
         public void start()
         {
             InitializeComponent();
-            vector = new ArrayList();
+            elections = new ArrayList();
             server.displayElections(this);
-            String[] strings = new String[vector.Count];
-            for (int i=0; i<vector.Count; i++) strings[i] = (String)vector[i];
-            listBox1.Items.AddRange(strings);
+            String[] electionNames = new String[elections.Count];
+            for (int i=0; i<elections.Count; i++) electionNames[i] = (String)elections[i];
+            listBox1.Items.AddRange(electionNames);
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace Server
 
         public void putElection(String name)
         {
-            vector.Add(name);
+            elections.Add(name);
         }
 
         public void error(String text)
