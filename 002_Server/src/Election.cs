@@ -33,7 +33,6 @@ namespace Server {
         
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void open(ServerDisplay display) {
-            string temp;
             IEnumerator e;
 
             if (status == OPEN) throw new DisplayException
@@ -41,10 +40,8 @@ namespace Server {
             /* Reset votes */
             e = votes.Keys.GetEnumerator();
             votes = new Hashtable();
-            while(e.MoveNext()) {
-                temp = e.Current as string;
-                votes[temp] = 0;
-            }
+            while(e.MoveNext())
+                votes[e.Current] = 0;
             status = OPEN;
         }
 
@@ -78,7 +75,7 @@ namespace Server {
             
             e = votes.Keys.GetEnumerator();
             while( e.MoveNext() )
-                    display.putCandidate (e.Current as string, (int) votes[e.Current as string]);
+                    display.putCandidate (e.Current as string, (int) votes[e.Current]);
 
             status = CLOSED;           
         }
@@ -102,13 +99,9 @@ namespace Server {
 
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void vote(string candidate) {
-            int v;
             if (status == CLOSED) throw new ElectionNotOpenException();
             else if ( votes[candidate] == null ) throw new UndefinedCandidateException();
-            else {
-                    v = (int) votes[candidate];
-                    votes[candidate] = v + 1;
-            }
+            else votes[candidate] = (int) votes[candidate] + 1;
         }
 
         public bool isOpen() {

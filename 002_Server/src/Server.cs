@@ -25,7 +25,6 @@ namespace Server {
         }
 
         public void setup (String file) {
-                String electionName;
                 XmlTextReader textReader = new XmlTextReader (file);
 
                 try {
@@ -34,9 +33,7 @@ namespace Server {
                                 /* read an election */
                                 if ( textReader.Name  == "election" &&
                                      textReader.NodeType == XmlNodeType.Element ) {
-                                             electionName = textReader.GetAttribute ("name");
-
-                                             Election e = new Election (electionName);
+                                             Election e = new Election (textReader.GetAttribute ("name"));
                                                 while (textReader.Name != "candidate" && textReader.NodeType != XmlNodeType.EndElement) textReader.Read();
                                                 while (textReader.NodeType != XmlNodeType.EndElement) {
                                                         while (textReader.NodeType != XmlNodeType.Text) textReader.Read();
@@ -79,10 +76,8 @@ namespace Server {
         
         public void displayElections (ServerDisplay display) {
                 IEnumerator em = elections.Keys.GetEnumerator();
-                while (em.MoveNext()) {
-                        string name = em.Current as string;
-                        display.putElection(name);
-                }
+                while (em.MoveNext())
+                        display.putElection(em.Current as string);
         }
         
         public ArrayList getElections() {

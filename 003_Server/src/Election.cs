@@ -40,7 +40,7 @@ namespace Server
             IEnumerator e = votes.Keys.GetEnumerator();
             votes = new Hashtable();
             while (e.MoveNext())
-                votes[(string)e.Current] = 0;
+                votes[e.Current] = 0;
             status=OPEN;
         }
 
@@ -71,7 +71,7 @@ namespace Server
             display.putWinner(winner,max);
             e = votes.Keys.GetEnumerator();
             while(e.MoveNext())
-                display.putCandidate((String)e.Current, (int)votes[(String)e.Current]);
+                display.putCandidate((String)e.Current, (int)votes[e.Current]);
             status=CLOSED;
         }
 
@@ -82,7 +82,7 @@ namespace Server
             display.putTitle("Votes in " + name);
             IEnumerator e = votes.Keys.GetEnumerator();
             while(e.MoveNext())
-                display.putCandidate((String)e.Current, (int)votes[(String)e.Current]);
+                display.putCandidate((String)e.Current, (int)votes[e.Current]);
         }
 
 
